@@ -103,8 +103,6 @@ namespace Draravo
         // Skapa från konter.
         public LedgerEntry(VelveNia api, KONTER k) : base(api)
         {
-            // The account number is translated before lookup here but not in the journal-entry
-            // constructor.
             this.Account = api.Accounts[_api.TranslateAccount(k.Kontonr)];
             CopyProperties(k);
 
@@ -135,7 +133,7 @@ namespace Draravo
         public LedgerEntry(VelveNia api, JournalEntry je, KONTER k) : base(api)
         {
             _journalEntry = je;
-            this.Account = api.Accounts[k.Kontonr];
+            this.Account = api.Accounts[_api.TranslateAccount(k.Kontonr)];
             CopyProperties(k);
             DifferingEntryDate = false;
             Overstrike = false;

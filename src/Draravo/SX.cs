@@ -107,9 +107,8 @@ namespace Draravo
         }
 
         /// <summary>
-        /// Runs once. Later calls return at once because _allMonhlyChanges is already set. A load
-        /// that throws leaves the fields partly set, and the next call reloads whatever is still
-        /// null.
+        /// Runs once. Later calls return at once because _allMonhlyChanges is already set. It is
+        /// set last, so a load that throws part-way is done again in full by the next call.
         /// </summary>
         private void LoadMonhlyChanges()
         {
@@ -118,7 +117,6 @@ namespace Draravo
                 if (_allMonhlyChanges != null)
                     return;
 
-                _allMonhlyChanges = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_HUVUDKONTO);
                 _allMonhlyChangesIB = LoadMonthlyChangesForDim(METADIM.IB, Specpaket.DIM.DIM_HUVUDKONTO);
                 _allMonhlyChangesKst = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_KST);
                 _allMonhlyChangesIBKst = LoadMonthlyChangesForDim(METADIM.IB, Specpaket.DIM.DIM_KST);
@@ -127,6 +125,7 @@ namespace Draravo
 
                 _allMonhlyBudget = LoadMonthlyBudgetForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_HUVUDKONTO);
                 _allMonhlyBudgetKst = LoadMonthlyBudgetForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_KST);
+                _allMonhlyChanges = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_HUVUDKONTO);
             }
         }
 
@@ -559,11 +558,15 @@ namespace Draravo
         {
             decimal summa = decimal.Zero;
 
-            // Filters on the raw account number and ignores dimspec, so a date balance for a cost
-            // centre or project adds entries from the whole account for the part-month days.
-            var arrayKonter = _api.Context.KONTER.Where(k => k.Kontonr == konto.Id && 
-                                                        k.Bokdatum >= startdatum && 
-                                                        k.Bokdatum <= slutdatum);
+            // The account is matched as TranslateAccount gives it, and a cost centre or project
+            // dimspec keeps to that cost centre's or project's entries.
+            var arrayKonter = _api.Context.KONTER.Where(k => k.Bokdatum >= startdatum && 
+                                                        k.Bokdatum <= slutdatum)
+                .AsEnumerable()
+                .Where(k => _api.TranslateAccount(k.Kontonr) == konto.Id &&
+                            (dimspec == null ||
+                             (dimspec.Dim == Specpaket.DIM.DIM_KST && k.Kstnr == dimspec.Id) ||
+                             (dimspec.Dim == Specpaket.DIM.DIM_PROJ && k.Projnr == dimspec.Id)));
             foreach(KONTER ko in arrayKonter)
             {
                 if (ko.Belopp != null)

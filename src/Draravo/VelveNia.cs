@@ -2,10 +2,218 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Draravo.CommonTypes;
 
 namespace Draravo
 {
+    /// <summary>
+    /// The accounting API. The folder given holds a folder per company, named by its id, with the
+    /// company's database, company.db, and its documents.
+    /// </summary>
+    public class VelveNia : IVelveNia
+    {
+        private readonly string _companiesDirectory;
+        private List<FiscalYear> _fiscalYears;
+        private List<LedgerEntry> _allLedgerEntries;
+        private List<Document> _documents;
+
+        public VelveNia(string companiesDirectory)
+        {
+            _companiesDirectory = companiesDirectory;
+        }
+
+        public void SelectCompany(String companyId, DateTime date)
+        {
+            SetCompany(new Company(companyId), date);
+        }
+
+        /// <summary>
+        /// Opens the company's database; the fiscal year that holds the date becomes the primary
+        /// one. A date in no fiscal year throws, and the company selected before stays.
+        /// </summary>
+        public void SetCompany(Company company, DateTime date)
+        {
+            string companyDirectory = Path.Combine(_companiesDirectory, company.Id);
+            var context = new DraravoContext(Path.Combine(companyDirectory, "company.db"));
+            var fiscalYears = new List<FiscalYear>();
+            FiscalYear previousYear = null;
+            foreach (var rakenskapsar in context.RAKENSKAPSAR.OrderBy(r => r.Startdat))
+            {
+                previousYear = new FiscalYear(rakenskapsar, previousYear, companyDirectory);
+                fiscalYears.Add(previousYear);
+            }
+            context.PrimaryFiscalYear = FindFiscalYear(fiscalYears, date);
+            var foretag = context.FORETAG.Single();
+
+            Company = company;
+            Context = context;
+            _fiscalYears = fiscalYears;
+            AccountingCurrency = foretag.Valuta;
+            SoftwareProduct = new SoftwareProduct(foretag.Program, foretag.Version);
+            SX = new SX(this);
+            Accounts = new AccountCollection(this);
+            Projects = new ProjectCollection(this);
+            CostUnits = new CostUnitCollection(this);
+            SupplierInvoices = new AccountsPayableCollection(this);
+            CustomerInvoices = new AccountsReceivableCollection(this);
+            Customers = new CustomersCollection(this);
+            Suppliers = new SuppliersCollection(this);
+            AccountAggregations = new AccountAggregationCollection(this);
+            Journals = new JournalCollection(this);
+            Locks = new LockCollection(this);
+            _allLedgerEntries = null;
+            _documents = null;
+        }
+
+        public Company Company { get; private set; }
+        public SoftwareProduct SoftwareProduct { get; private set; }
+        public DraravoContext Context { get; private set; }
+        public SX SX { get; private set; }
+
+        public FiscalYear PrimaryFiscalYear
+        {
+            get
+            {
+                return Context.PrimaryFiscalYear;
+            }
+        }
+
+        public string AccountingCurrency { get; private set; }
+
+        /// <summary>
+        /// The last day of the company's latest fiscal year.
+        /// </summary>
+        public DateTime LastCoveredDate
+        {
+            get
+            {
+                return _fiscalYears[_fiscalYears.Count - 1].End;
+            }
+        }
+
+        public AccountCollection Accounts { get; private set; }
+        public ProjectCollection Projects { get; private set; }
+        public CostUnitCollection CostUnits { get; private set; }
+        public AccountsPayableCollection SupplierInvoices { get; private set; }
+        public AccountsReceivableCollection CustomerInvoices { get; private set; }
+        public CustomersCollection Customers { get; private set; }
+        public SuppliersCollection Suppliers { get; private set; }
+        public AccountAggregationCollection AccountAggregations { get; private set; }
+        public JournalCollection Journals { get; private set; }
+        public LockCollection Locks { get; private set; }
+
+        /// <summary>
+        /// Every KONTER and L2KONTER row of the company, read once.
+        /// </summary>
+        public List<LedgerEntry> AllLedgerEntries
+        {
+            get
+            {
+                if (_allLedgerEntries == null)
+                {
+                    var entries = new List<LedgerEntry>();
+                    foreach (var k in Context.KONTER)
+                    {
+                        entries.Add(new LedgerEntry(this, k));
+                    }
+                    foreach (var l2k in Context.L2KONTER)
+                    {
+                        entries.Add(new LedgerEntry(this, l2k));
+                    }
+                    _allLedgerEntries = entries;
+                }
+                return _allLedgerEntries;
+            }
+        }
+
+        /// <summary>
+        /// Built once per selected company, so that the documents keep their ids.
+        /// </summary>
+        public List<Document> Documents
+        {
+            get
+            {
+                if (_documents == null)
+                {
+                    _documents = Context.RADTEXT.AsEnumerable().Select(r => new Document(this, r)).ToList();
+                }
+                return _documents;
+            }
+        }
+
+        /// <summary>
+        /// The stored account columns are fixed-width and padded with spaces.
+        /// </summary>
+        public string TranslateAccount(string kontonr)
+        {
+            return kontonr.Trim();
+        }
+
+        public FiscalYear FindFiscalYearFromDate(DateTime date)
+        {
+            return FindFiscalYear(_fiscalYears, date);
+        }
+
+        private static FiscalYear FindFiscalYear(List<FiscalYear> fiscalYears, DateTime date)
+        {
+            foreach (var fiscalYear in fiscalYears)
+            {
+                if (fiscalYear.Start <= date && date <= fiscalYear.End)
+                {
+                    return fiscalYear;
+                }
+            }
+            throw new ArgumentOutOfRangeException(nameof(date), date, "Datum utanför kända räkenskapsår.");
+        }
+
+        /// <summary>
+        /// The voucher's rows, or null when it has none.
+        /// </summary>
+        public JournalEntry GetJournalEntry(RSV rsv)
+        {
+            var rows = Context.KONTER.Where(k => k.Rekar == rsv.Rekar && k.Serie == rsv.Serie && k.Vernr == rsv.Vernr).ToList();
+            if (rows.Count == 0)
+            {
+                return null;
+            }
+            return new JournalEntry(this, rsv, rows);
+        }
+
+        /// <summary>
+        /// Series and number as RSV's debugger display shows them, e.g. 1:12.
+        /// </summary>
+        public string SerieVernr(int rekar, int serie, int vernr)
+        {
+            return serie + ":" + vernr;
+        }
+    }
+
+    public class Company
+    {
+        public Company(string id)
+        {
+            Id = id;
+        }
+
+        public string Id { get; private set; }
+    }
+
+    /// <summary>
+    /// The accounting program, and its version, that wrote the company's database.
+    /// </summary>
+    public class SoftwareProduct
+    {
+        public SoftwareProduct(string name, string version)
+        {
+            Name = name;
+            Version = version;
+        }
+
+        public string Name { get; private set; }
+        public string Version { get; private set; }
+    }
+
         public class DimSpec
         {
             public DimSpec( Specpaket.DIM dim, string id) 
@@ -331,10 +539,9 @@ namespace Draravo
         {
             _allSupplierInvoices = new SortedDictionary<int, SupplierInvoice>();
 
-            // Matches raw Skuldkto against Id, which holds the translated account number.
             foreach (var sr in _api.Context.LEVFAKT)
             {
-                if (sr.Skuldkto == this.Id)
+                if (_api.TranslateAccount(sr.Skuldkto) == this.Id)
                 {
 
                     // A paid invoice is kept only when its last settlement date falls on or after
@@ -537,9 +744,7 @@ namespace Draravo
 
 			foreach (var cr in _api.Context.KUNDFAKT)
 			{
-				// Compares raw Fordkonto with the translated Id, the same pattern as supplier
-				// invoices.
-				if (cr.Fordkonto == this.Id)
+				if (_api.TranslateAccount(cr.Fordkonto) == this.Id)
 				{
                     // Same rule as for supplier invoices: settled invoices are dropped only when
                     // their last settlement date lies before the primary fiscal year start.
