@@ -73,7 +73,7 @@ namespace Draravo.Tests
             Assert.Equal(new[] { "Intäkter", "Likvida medel" }, api.AccountAggregations.Select(a => a.Name));
             Assert.Equal(new[] { "1910", "1930" }, api.AccountAggregations.Last().Select(a => a.Id));
             Assert.Equal(new[] { "Kassa", "Bank" }, new AccountSet(api, "1930,1910").Select(a => a.Name));
-            Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => new AccountSet(api, "1910, 1930"));
+            Assert.Equal(new[] { "Kassa", "Bank" }, new AccountSet(api, "1910, 1930").Select(a => a.Name));
         }
     }
 }

@@ -493,11 +493,11 @@ namespace Draravo
         public AccountSet(IVelveNia api, string accounts )
         {
             _accounts = new SortedList<string, Account>();
-            // A comma-separated list; names are used exactly as split, so "1910, 1920" looks up "
-            // 1920" with its space. An unknown or repeated account throws.
+            // A comma-separated list; each name is trimmed, so "1910, 1920" looks up "1920". An
+            // unknown or repeated account throws.
             foreach( var acct in accounts.Split( new char[] {','}))
             {
-                var a = api.Accounts[acct];
+                var a = api.Accounts[acct.Trim()];
                 // Keyed by the translated Id, so iteration follows string order, e.g. "10" before
                 // "9".
                 _accounts.Add(a.Id, a);
@@ -959,8 +959,7 @@ namespace Draravo
 			Name = radtext.Text_OEM;
             Manad m = new Manad(radtext.Rekar);
             // A date outside every known fiscal year is swallowed here; year stays null and
-            // GetBinary will then fail with a NullReferenceException instead of the constructor
-            // throwing.
+            // GetBinary then refuses the document with an InvalidOperationException.
             try
             {
                 year = _api.FindFiscalYearFromDate(m.StartDatum);
@@ -973,6 +972,8 @@ namespace Draravo
 
 		public byte[] GetBinary()
 		{
+			if (year == null)
+				throw new InvalidOperationException($"Document {Name} lies in no known fiscal year.");
 
 			// The file is looked up by the row text as a file name relative to that fiscal year's
 			// document folder.
