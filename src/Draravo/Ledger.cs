@@ -27,20 +27,17 @@ namespace Draravo
         }
     }
 
-    public class LockCollection : DraravoObject
+    public class LockCollection : DraravoCollection<DateTime, Lock>
     {
-        IDictionary<DateTime, Lock> _allLocks = null;
-
         public LockCollection(VelveNia api) : base(api)
         {
         }
 
-        void LoadLocks()
+        protected override void Load(IDictionary<DateTime, Lock> cache)
         {
-            _allLocks = new SortedDictionary<DateTime, Lock>();
             foreach (var las in _api.Context.LAS)
             {
-                _allLocks.Add(las.Fromdat, new Lock(_api, las));
+                cache.Add(las.Fromdat, new Lock(_api, las));
             }
         }
 
@@ -48,19 +45,15 @@ namespace Draravo
         /// The lock that covers the date, or null.
         /// </summary>
         [System.Runtime.CompilerServices.IndexerName("TheItem")]
-        public Lock this[DateTime datum]
+        public new Lock this[DateTime datum]
         {
             get
             {
-                if (_allLocks == null)
+                foreach (var l in this)
                 {
-                    LoadLocks();
-                }
-                foreach (var kv in _allLocks)
-                {
-                    if (kv.Value.Start <= datum && datum <= kv.Value.End)
+                    if (l.Start <= datum && datum <= l.End)
                     {
-                        return kv.Value;
+                        return l;
                     }
                 }
                 return null;

@@ -216,6 +216,23 @@ namespace Draravo
         public Invoice(VelveNia api) : base(api)
         {
         }
+
+        protected void SetCurrency(string valutakod, decimal faktbel, decimal vfaktbel)
+        {
+            if (!string.IsNullOrEmpty(valutakod))
+            {
+                // Only the first three characters of Valutakod are used, so a shorter non-empty
+                // code throws ArgumentOutOfRangeException.
+                Currency = valutakod.Substring(0, 3);
+                OriginalAmountInCurrency = vfaktbel;
+            }
+            else
+            {
+                // With no currency code the local amount doubles as the currency amount and
+                // Currency is left unset.
+                OriginalAmountInCurrency = faktbel;
+            }
+        }
     }
 
     public class SupplierInvoice : Invoice
@@ -231,15 +248,7 @@ namespace Draravo
             OriginalAmount = levfakt.Faktbel;
             DueDate = levfakt.Forfdat;
             Account = _api.Accounts[_api.TranslateAccount(levfakt.Skuldkto)];
-            if (!string.IsNullOrEmpty(levfakt.Valutakod))
-            {
-                Currency = levfakt.Valutakod.Substring(0, 3);
-                OriginalAmountInCurrency = levfakt.Vfaktbel;
-            }
-            else
-            {
-                OriginalAmountInCurrency = levfakt.Faktbel;
-            }
+            SetCurrency(levfakt.Valutakod, levfakt.Faktbel, levfakt.Vfaktbel);
             if (levfakt.RestSaknas)
             {
                 SettledDate = levfakt.Senkondat;

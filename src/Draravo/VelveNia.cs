@@ -898,19 +898,7 @@ namespace Draravo
 			OriginalAmount = kundfakt.Faktbel;
 		    DueDate = kundfakt.ModNetdat;
 			Account = _api.Accounts[_api.TranslateAccount(kundfakt.Fordkonto)];
-			if (!string.IsNullOrEmpty(kundfakt.Valutakod))
-			{
-				// Only the first three characters of Valutakod are used, so a shorter non-empty
-				// code throws ArgumentOutOfRangeException.
-				Currency = kundfakt.Valutakod.Substring(0, 3);
-				OriginalAmountInCurrency = kundfakt.Vfaktbel;
-			}
-			else
-			{
-				// With no currency code the local amount doubles as the currency amount and
-				// Currency is left unset.
-				OriginalAmountInCurrency = kundfakt.Faktbel;
-			}
+			SetCurrency(kundfakt.Valutakod, kundfakt.Faktbel, kundfakt.Vfaktbel);
 			// SettledDate is set only for settled invoices; Senkondat is ignored otherwise.
 			if (kundfakt.Reglerad)
 			{
