@@ -17,21 +17,21 @@ namespace Draravo
         /// Shared by every instance, so the first caller in the process guards the cache load for
         /// all instances, not just its own.
         /// </summary>
-        private static readonly object obj = new object();
+        private static readonly object loadLock = new object();
         private VelveNia _api;
         /// <summary>
-        /// All eight caches are filled together by LoadMonhlyChanges and stay null until then; the
+        /// All eight caches are filled together by LoadMonthlyChanges and stay null until then; the
         /// lock method checks this one only, so it must stay the last one that could be null.
         /// </summary>
-        private Cache _allMonhlyChanges; 
-        private Cache _allMonhlyChangesIB;
-        private Cache _allMonhlyChangesKst;
-        private Cache _allMonhlyChangesIBKst;
-        private Cache _allMonhlyChangesProj;
-        private Cache _allMonhlyChangesIBProj;
+        private Cache _allMonthlyChanges; 
+        private Cache _allMonthlyChangesIB;
+        private Cache _allMonthlyChangesKst;
+        private Cache _allMonthlyChangesIBKst;
+        private Cache _allMonthlyChangesProj;
+        private Cache _allMonthlyChangesIBProj;
 
-        private Cache _allMonhlyBudget;
-        private Cache _allMonhlyBudgetKst;
+        private Cache _allMonthlyBudget;
+        private Cache _allMonthlyBudgetKst;
 
         /// <summary>
         /// Values past KVANT are powers of two, but the code only compares them one at a time,
@@ -107,25 +107,25 @@ namespace Draravo
         }
 
         /// <summary>
-        /// Runs once. Later calls return at once because _allMonhlyChanges is already set. It is
+        /// Runs once. Later calls return at once because _allMonthlyChanges is already set. It is
         /// set last, so a load that throws part-way is done again in full by the next call.
         /// </summary>
-        private void LoadMonhlyChanges()
+        private void LoadMonthlyChanges()
         {
-            lock (obj)
+            lock (loadLock)
             {
-                if (_allMonhlyChanges != null)
+                if (_allMonthlyChanges != null)
                     return;
 
-                _allMonhlyChangesIB = LoadMonthlyChangesForDim(METADIM.IB, Specpaket.DIM.DIM_HUVUDKONTO);
-                _allMonhlyChangesKst = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_KST);
-                _allMonhlyChangesIBKst = LoadMonthlyChangesForDim(METADIM.IB, Specpaket.DIM.DIM_KST);
-                _allMonhlyChangesProj = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_PROJ);
-                _allMonhlyChangesIBProj = LoadMonthlyChangesForDim(METADIM.IB, Specpaket.DIM.DIM_PROJ);
+                _allMonthlyChangesIB = LoadMonthlyChangesForDim(METADIM.IB, Specpaket.DIM.DIM_HUVUDKONTO);
+                _allMonthlyChangesKst = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_KST);
+                _allMonthlyChangesIBKst = LoadMonthlyChangesForDim(METADIM.IB, Specpaket.DIM.DIM_KST);
+                _allMonthlyChangesProj = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_PROJ);
+                _allMonthlyChangesIBProj = LoadMonthlyChangesForDim(METADIM.IB, Specpaket.DIM.DIM_PROJ);
 
-                _allMonhlyBudget = LoadMonthlyBudgetForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_HUVUDKONTO);
-                _allMonhlyBudgetKst = LoadMonthlyBudgetForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_KST);
-                _allMonhlyChanges = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_HUVUDKONTO);
+                _allMonthlyBudget = LoadMonthlyBudgetForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_HUVUDKONTO);
+                _allMonthlyBudgetKst = LoadMonthlyBudgetForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_KST);
+                _allMonthlyChanges = LoadMonthlyChangesForDim(METADIM.LOPANDE, Specpaket.DIM.DIM_HUVUDKONTO);
             }
         }
 
@@ -160,11 +160,11 @@ namespace Draravo
 
             foreach (PERSALDO p in _api.Context.PERSALDO)
             {
-                decimal personalAmount = decimal.Zero;
+                decimal netAmount = decimal.Zero;
                 if (p.Dsaldo != null)
-                    personalAmount = personalAmount + p.Dsaldo.Value;
+                    netAmount = netAmount + p.Dsaldo.Value;
                 if (p.Ksaldo != null)
-                    personalAmount = personalAmount - p.Ksaldo.Value;
+                    netAmount = netAmount - p.Ksaldo.Value;
 
 
                 // Both enums are compared as ints because the row columns are of a different type.
@@ -184,7 +184,7 @@ namespace Draravo
 
                     // Add throws if the same account and spec has two rows for one period, so
                     // duplicates stop the whole load.
-                    monthlyValues.Add(p.Period, personalAmount);
+                    monthlyValues.Add(p.Period, netAmount);
 
                 }
             }
@@ -306,9 +306,9 @@ namespace Draravo
         private SortedDictionary<int,decimal> CacheFromDimSpec(METADIM metadim, DimSpec dimspec, Account konto)
         {
             // Makes sure the caches are loaded before any lookup.
-            LoadMonhlyChanges();
+            LoadMonthlyChanges();
             
-            Cache kstCache;
+            Cache cache;
 
                 
                 // avgör vilken dimension vi ska söka på.
@@ -321,21 +321,21 @@ namespace Draravo
                     if (dimspec == null)
                     {
                         dim = Specpaket.DIM.DIM_HUVUDKONTO;
-                        kstCache = _allMonhlyChangesIB;
+                        cache = _allMonthlyChangesIB;
                     }
                     else if (dimspec.Dim == Specpaket.DIM.DIM_KST)
                     {
                         dim = dimspec.Dim;
-                        kstCache = _allMonhlyChangesIBKst;
+                        cache = _allMonthlyChangesIBKst;
                     }
                     else if (dimspec.Dim == Specpaket.DIM.DIM_PROJ)
                     {
                         dim = dimspec.Dim;
-                        kstCache = _allMonhlyChangesIBProj;
+                        cache = _allMonthlyChangesIBProj;
                     }
                     else
                     {
-                        kstCache = null;
+                        cache = null;
                     }
                 }
                 else if (metadim == METADIM.LOPANDE)
@@ -343,25 +343,25 @@ namespace Draravo
                     if (dimspec == null)
                     {
                         dim = Specpaket.DIM.DIM_HUVUDKONTO;
-                        kstCache = _allMonhlyChanges;
+                        cache = _allMonthlyChanges;
                     }
                     else if (dimspec.Dim == Specpaket.DIM.DIM_KST)
                     {
                         dim = dimspec.Dim;
-                        kstCache = _allMonhlyChangesKst;
+                        cache = _allMonthlyChangesKst;
                     }
                     else if (dimspec.Dim == Specpaket.DIM.DIM_PROJ)
                     {
                         dim = dimspec.Dim;
-                        kstCache = _allMonhlyChangesProj;
+                        cache = _allMonthlyChangesProj;
                     }
                     else
                     {
-                        kstCache = null;
+                        cache = null;
                     }
                 } else
                 {
-                    kstCache = null;
+                    cache = null;
                 }
 
 
@@ -372,10 +372,10 @@ namespace Draravo
                     ao.ObjId = dimspec.Id;
 
                 // Läs in kostandscache för detta konto
-                if (kstCache == null || !kstCache.ContainsKey(ao))
+                if (cache == null || !cache.ContainsKey(ao))
                     return null;
 
-                return kstCache[ao];
+                return cache[ao];
             
         }
 
@@ -389,9 +389,9 @@ namespace Draravo
         {
             // Budget exists only at account level and by cost centre; a project dimspec gives
             // null.
-            LoadMonhlyChanges();
+            LoadMonthlyChanges();
 
-            Cache kstCache;
+            Cache cache;
 
 
             // avgör vilken dimension vi ska söka på.
@@ -401,16 +401,16 @@ namespace Draravo
                 if (dimspec == null)
                 {
                     dim = Specpaket.DIM.DIM_HUVUDKONTO;
-                    kstCache = _allMonhlyBudget;
+                    cache = _allMonthlyBudget;
                 }
                 else if (dimspec.Dim == Specpaket.DIM.DIM_KST)
                 {
                     dim = dimspec.Dim;
-                    kstCache = _allMonhlyBudgetKst;
+                    cache = _allMonthlyBudgetKst;
                 }
                 else 
                 {
-                    kstCache = null;
+                    cache = null;
                 }
 
             var ao = new AccountObj(konto.Id, null);
@@ -418,10 +418,10 @@ namespace Draravo
                 ao.ObjId = dimspec.Id;
 
                 // Läs in kostandscache för detta konto
-                if (kstCache == null || !kstCache.ContainsKey(ao))
+                if (cache == null || !cache.ContainsKey(ao))
                     return null;
 
-                return kstCache[ao];
+                return cache[ao];
             
 
             
