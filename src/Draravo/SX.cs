@@ -217,9 +217,10 @@ namespace Draravo
 
             foreach (BUDGET b in _api.Context.BUDGET)
             {
-                // Dim 0 and Dim 1 rows both count toward the account-level budget; Dim 1 rows
-                // count toward the cost-centre budget as well, but only when Spec is set.
-                if((b.Dim == 0 || b.Dim == 1) && dim == Specpaket.DIM.DIM_HUVUDKONTO)
+                // Account-level and cost-centre rows both count toward the account-level budget;
+                // cost-centre rows count toward the cost-centre budget as well, but only when Spec
+                // is set.
+                if((b.Dim == (int)Specpaket.DIM.DIM_HUVUDKONTO || b.Dim == (int)Specpaket.DIM.DIM_KST) && dim == Specpaket.DIM.DIM_HUVUDKONTO)
                 {
                     var ao = new AccountObj(_api.TranslateAccount(b.Kontonr1), null);
 
@@ -227,7 +228,7 @@ namespace Draravo
 
                     AddBudgetValues(b, kontotsManadsSaldon);
                 }
-                else if(b.Dim == 1 && dim == Specpaket.DIM.DIM_KST)
+                else if(b.Dim == (int)Specpaket.DIM.DIM_KST && dim == Specpaket.DIM.DIM_KST)
                 {
                     if(b.Spec != null)
                     {
