@@ -559,10 +559,10 @@ namespace Draravo
             }
         }
 
-		public AccountsPayable(VelveNia api, FendafenDatabase.FORTECKN r)
+		public AccountsPayable(VelveNia api, FendafenDatabase.FORTECKN forteckn)
 			: base(api)
 		{
-			Id = _api.TranslateAccount(r.Konto);
+			Id = _api.TranslateAccount(forteckn.Konto);
             // Throws during construction if the translated account is not in Accounts.
             this.Account = api.Accounts[Id];
 		}
@@ -609,11 +609,11 @@ namespace Draravo
 		{
 			_allAccountsPayable = new SortedDictionary<string, AccountsPayable>();
 
-			foreach (var app in _api.Context.FORTECKN)
+			foreach (var forteckn in _api.Context.FORTECKN)
 			{
-				if (app.Ftyp == FendafenDatabase.FORT_TYP_ENUM.SUPPLIER_SHARED)
+				if (forteckn.Ftyp == FendafenDatabase.FORT_TYP_ENUM.SUPPLIER_SHARED)
 				{
-					_allAccountsPayable.Add(_api.TranslateAccount(app.Konto),new AccountsPayable(_api, app));
+					_allAccountsPayable.Add(_api.TranslateAccount(forteckn.Konto),new AccountsPayable(_api, forteckn));
 				}
 			}
 		}
@@ -670,12 +670,12 @@ namespace Draravo
         {
             _allAccountsReceivable = new SortedDictionary<string, AccountsReceivable>();
 
-            foreach (var FORTECKN in _api.Context.FORTECKN)
+            foreach (var forteckn in _api.Context.FORTECKN)
             {
                 // Only CUSTOMER_SHARED rows count as receivables ledgers.
-                if (FORTECKN.Ftyp == FendafenDatabase.FORT_TYP_ENUM.CUSTOMER_SHARED)
+                if (forteckn.Ftyp == FendafenDatabase.FORT_TYP_ENUM.CUSTOMER_SHARED)
                 {
-                    _allAccountsReceivable.Add(_api.TranslateAccount(FORTECKN.Konto), new AccountsReceivable(_api, FORTECKN));
+                    _allAccountsReceivable.Add(_api.TranslateAccount(forteckn.Konto), new AccountsReceivable(_api, forteckn));
                 }
             }
         }
@@ -868,9 +868,9 @@ namespace Draravo
 			Address2 = kund.Adress2;
 
 			// Postadr is one field holding both postal code and city; ZipAndCity splits it.
-			ZipAndCity raoc = new ZipAndCity(kund.Postadr);
-			ZipCode = raoc.ZIP;
-			City = raoc.City;
+			ZipAndCity zipAndCity = new ZipAndCity(kund.Postadr);
+			ZipCode = zipAndCity.ZIP;
+			City = zipAndCity.City;
 
 			Country = kund.Land;
 
